@@ -252,8 +252,9 @@ namespace testDocX2Html
                                                     Target = '/' + Target;
                                                 }
                                                 // e.g. Target "media/image1.png" becomes
-                                                // "<outputFolder>\media\image1.png".
-                                                fileImg = outputFolder + Target.Replace('/', '\\');
+                                                // "<outputFolder>\media\image1.png" on Windows, each
+                                                // '/' turned into the platform's path separator.
+                                                fileImg = outputFolder + Target.Replace('/', Path.DirectorySeparatorChar);
                                                 // Targets that resolve outside outputFolder, such as
                                                 // with "..", are skipped and never written.
                                                 if (IsInsideFolder(outputFolder, fileImg) == false)
@@ -266,7 +267,7 @@ namespace testDocX2Html
                                                 documentPart = package.GetPart(new Uri(Target, UriKind.Relative));
                                                 if (documentPart != null)
                                                 {
-                                                    idxDot = fileImg.LastIndexOf('\\');
+                                                    idxDot = fileImg.LastIndexOf(Path.DirectorySeparatorChar);
                                                     if (idxDot != -1)
                                                     {
                                                         folder = fileImg.Substring(0, idxDot);
@@ -372,7 +373,7 @@ namespace testDocX2Html
                 idxBackSlash = -1;
                 if (extractImages == false)
                 {
-                    if ((idxBackSlash = fileDocx.LastIndexOf('\\')) != -1)
+                    if ((idxBackSlash = fileDocx.LastIndexOf(Path.DirectorySeparatorChar)) != -1)
                     {
                         outputFolder = fileDocx.Substring(0, idxBackSlash);
                     }

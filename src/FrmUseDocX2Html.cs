@@ -96,9 +96,9 @@ namespace testDocX2Html
                     if (idxDotExtention != -1)
                     {
                         fileName = fileName.Substring(0, idxDotExtention) + ".htm";
-                        // The index now points at the last backslash, so the substring keeps the
+                        // The index now points at the last path separator, so the substring keeps the
                         // leading separator needed after outputFolder.
-                        if ((idxDotExtention = fileName.LastIndexOf('\\')) != -1)
+                        if ((idxDotExtention = fileName.LastIndexOf(Path.DirectorySeparatorChar)) != -1)
                         {
                             fileName = outputFolder + fileName.Substring(idxDotExtention);
                         }
