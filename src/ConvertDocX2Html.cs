@@ -178,7 +178,9 @@ namespace testDocX2Html
                                 relsStream.Read(relsStreamContent, 0, (int)relsStream.Length);
                                 XmlDocument xmlDocRels = new XmlDocument();
                                 xmlDocRels.XmlResolver = null;
-                                xmlDocRels.LoadXml(Encoding.UTF8.GetString(relsStreamContent, 0, relsStreamContent.Length));
+                                // Loaded from the bytes, so that the byte order mark that
+                                // System.IO.Packaging writes before a .rels part is read as one.
+                                xmlDocRels.Load(new MemoryStream(relsStreamContent));
 
                                 if ((xmlDocRels.DocumentElement != null) && (xmlDocRels.DocumentElement.ChildNodes.Count > 0))
                                 {
