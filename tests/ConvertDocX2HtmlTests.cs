@@ -54,7 +54,7 @@ namespace testDocX2Html.Tests
                 if (unsafeImages)
                 {
                     AddImage(package, document, "/word/outside.png", "outside.png", TargetMode.External, "rId7");
-                    AddImage(package, document, "/escaped.png", "../escaped.png", TargetMode.Internal, "rId8");
+                    AddImage(package, document, "/word/../escaped.png", "../escaped.png", TargetMode.Internal, "rId8");
                 }
             }
             return fileDocx;
