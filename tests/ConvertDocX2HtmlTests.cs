@@ -31,7 +31,8 @@ namespace testDocX2Html.Tests
 
         /// <summary>
         /// Two paragraphs, each with a picture when images is true; unsafeImages adds an external
-        /// image and one whose target leaves the folder, both with a part behind them.
+        /// image and one whose target leaves the folder, both with a part behind them (Mono's
+        /// packaging keeps the part name /word/../escaped.png, so only the folder check stops it).
         /// </summary>
         private string MakeDocx(bool images, bool unsafeImages)
         {
