@@ -147,7 +147,7 @@ namespace testDocX2Html
                         var docStreamContent = new byte[docStream.Length];
                         docStream.Seek(0, SeekOrigin.Begin);
 
-                        docStream.Read(docStreamContent, 0, (int)docStream.Length);
+                        ReadStreamContent(docStream, docStreamContent);
                         xmlDocx = new XmlDocument();
                         // No resolver, so external DTDs or entities referenced inside the package
                         // are not fetched.
@@ -175,7 +175,7 @@ namespace testDocX2Html
                                 var relsStreamContent = new byte[relsStream.Length];
                                 relsStream.Seek(0, SeekOrigin.Begin);
 
-                                relsStream.Read(relsStreamContent, 0, (int)relsStream.Length);
+                                ReadStreamContent(relsStream, relsStreamContent);
                                 XmlDocument xmlDocRels = new XmlDocument();
                                 xmlDocRels.XmlResolver = null;
                                 // Loaded from the bytes, so that the byte order mark that
@@ -297,7 +297,7 @@ namespace testDocX2Html
                                                         var imgStreamContent = new byte[imgStream.Length];
                                                         imgStream.Seek(0, SeekOrigin.Begin);
 
-                                                        imgStream.Read(imgStreamContent, 0, (int)imgStream.Length);
+                                                        ReadStreamContent(imgStream, imgStreamContent);
 
                                                         // Existing file is removed first because the stream
                                                         // below uses CreateNew, which fails if the file
@@ -343,6 +343,19 @@ namespace testDocX2Html
             catch (Exception ex)
             {
                 error = ex.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Stream.Read may return fewer bytes than asked for, as a compressed part's stream can, so
+        /// it is called until the buffer is full or the stream ends.
+        /// </summary>
+        private static void ReadStreamContent(Stream stream, byte[] content)
+        {
+            int offset = 0, count;
+            while ((offset < content.Length) && ((count = stream.Read(content, offset, content.Length - offset)) > 0))
+            {
+                offset += count;
             }
         }
 

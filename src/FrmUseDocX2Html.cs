@@ -118,7 +118,7 @@ namespace testDocX2Html
                         }
                         if (File.Exists(fileName) == true)
                         {
-                            Process.Start("IExplore.exe", fileName);
+                            Process.Start("IExplore.exe", "\"" + fileName + "\"");
                         }
                     }
                     else
