@@ -233,7 +233,7 @@ namespace testDocX2Html
                             {
                                 XmlAttribute xmlAttribute = null;
                                 string Target = String.Empty, folder = String.Empty, fileImg = String.Empty;
-                                int idxDot;
+                                int idxSeparator;
 
                                 foreach (XmlNode xmlNode in xmlDocImages.DocumentElement.ChildNodes)
                                 {
@@ -269,10 +269,10 @@ namespace testDocX2Html
                                                 documentPart = package.GetPart(new Uri(Target, UriKind.Relative));
                                                 if (documentPart != null)
                                                 {
-                                                    idxDot = fileImg.LastIndexOf(Path.DirectorySeparatorChar);
-                                                    if (idxDot != -1)
+                                                    idxSeparator = fileImg.LastIndexOf(Path.DirectorySeparatorChar);
+                                                    if (idxSeparator != -1)
                                                     {
-                                                        folder = fileImg.Substring(0, idxDot);
+                                                        folder = fileImg.Substring(0, idxSeparator);
                                                     }
                                                     else
                                                     {
@@ -376,7 +376,7 @@ namespace testDocX2Html
         public static void CreateOutputFolder(bool extractImages, string fileDocx, out string outputFolder, out string error)
         {
             outputFolder = error = String.Empty;
-            int idxBackSlash;
+            int idxSeparator;
 
             try
             {
@@ -385,12 +385,12 @@ namespace testDocX2Html
                     throw new ArgumentNullException("fileDocx");
                 }
 
-                idxBackSlash = -1;
+                idxSeparator = -1;
                 if (extractImages == false)
                 {
-                    if ((idxBackSlash = fileDocx.LastIndexOf(Path.DirectorySeparatorChar)) != -1)
+                    if ((idxSeparator = fileDocx.LastIndexOf(Path.DirectorySeparatorChar)) != -1)
                     {
-                        outputFolder = fileDocx.Substring(0, idxBackSlash);
+                        outputFolder = fileDocx.Substring(0, idxSeparator);
                     }
                 }
                 else
