@@ -32,7 +32,7 @@ namespace testDocX2Html
         /// Matches by local name so the relationship elements are found whatever namespace the rels
         /// file uses.
         /// </summary>
-        private const string XPATH_SELECT_RELATIONSHIP_IMAGES = "child::node()[local-name()='Relationship' and @Type='http://schemas.openxmlformats.org/officeDocument/2006/relationships/image']";
+        private const string XPATH_SELECT_RELATIONSHIP_IMAGES = "child::node()[local-name()='Relationship' and @Type='" + URI_SCHEMA_OFFICEDOCUMENT_RELATIONSHIP_IMAGE + "']";
 
         /// <summary>
         /// Relationships root without a namespace; copied image nodes are also created without one
