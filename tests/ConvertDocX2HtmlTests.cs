@@ -8,7 +8,7 @@ using Xunit;
 namespace testDocX2Html.Tests
 {
     /// <summary>
-    /// The conversion jobs, through ConvertDocX2Html.GetHtmlData with the shipped stylesheet, as
+    /// The conversions, through ConvertDocX2Html.GetHtmlData with the shipped stylesheet, as
     /// the dialog's Run calls it, on small .docx packages made here.
     /// </summary>
     public class ConvertDocX2HtmlTests : IDisposable
